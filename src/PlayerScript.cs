@@ -311,7 +311,11 @@ public class PlayerScript : MonoBehaviour {
 			
 			//While swapping, the player plays an animation
 			//that shows the countdown before the swap actually finishes.
-			if(transtime < 50){
+			//A hurt player keeps the hurt sprite that FixedUpdate sets.
+			if(ishurt){
+				cursprite.sprite = playsprite[11];
+			}
+			else if(transtime < 50){
 				if(!isdreaming){
 					cursprite.sprite = playsprite[14];
 				}

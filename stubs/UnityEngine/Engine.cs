@@ -24,6 +24,7 @@ namespace UnityEngine {
 			started.Clear();
 			touching.Clear();
 			Physics2D.ignored.Clear();
+			GUI.drawn.Clear();
 			Application.loadedLevelName = name;
 			levels[name]();
 		}
