@@ -35,6 +35,17 @@ public class JobTests {
 		return ps;
 	}
 
+	// Dreams at full stress, puts the player at this offset from a miasma and lets it spawn a shade.
+	static MiasmaScript SpawnShade(out PlayerScript ps, float dx, float dy){
+		ps = Dream(1);
+		MiasmaScript ms = Engine.scene.Select(g => g.GetComponent<MiasmaScript>()).First(m => m != null);
+		Place(ps, ms.transform.position.x + dx, ms.transform.position.y + dy);
+		ms.spawncountdown = 1;
+		Run(1);
+		return ms;
+	}
+
+	static GameObject Named(string name) => Engine.scene.Single(g => g.name == name);
 	static GameObject At(string name, float x) => Engine.scene.First(g => g.name == name && g.transform.position.x == x);
 	static int Count(string name) => Engine.scene.Count(g => g.name == name + "(Clone)");
 	static string Sprite(GameObject g) => g.GetComponent<SpriteRenderer>().sprite.name;
@@ -151,9 +162,9 @@ public class JobTests {
 		Assert.Equal("bricksprite2", Sprite(At("dirt", -4)));
 		Assert.Equal("bricksprite3", Sprite(At("switch block", 7)));
 		Assert.Equal("bricksprite11", Sprite(At("exit", 9)));
-		Assert.Equal("background4", Engine.scene.Single(g => g.name == "background layer 1").GetComponent<Renderer>().material.name);
+		Assert.Equal("background4", Named("background layer 1").GetComponent<Renderer>().material.name);
 		Assert.Equal(ps.stress, ps.spotlight.material.color.a);
-		Renderer weird = Engine.scene.Single(g => g.name == "weird").GetComponent<Renderer>();
+		Renderer weird = Named("weird").GetComponent<Renderer>();
 		Assert.Equal(ps.stress - 0.25f, weird.material.color.a);
 		Assert.NotEqual(2, weird.transform.position.y);
 	}
@@ -171,7 +182,7 @@ public class JobTests {
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Reliever"));
 		Assert.True(ps.pm1 && ps.pm2 && !ps.pm3);
 		Assert.Equal("bricksprite0", Sprite(At("dirt", -4)));
-		Assert.Equal("background1", Engine.scene.Single(g => g.name == "background layer 1").GetComponent<Renderer>().material.name);
+		Assert.Equal("background1", Named("background layer 1").GetComponent<Renderer>().material.name);
 		Run(150);
 		Assert.True(ps.isdreaming);
 		Run(1);
@@ -262,12 +273,8 @@ public class JobTests {
 
 	[Fact]
 	public void J12_Miasma(){
-		PlayerScript ps = Dream(1);
-		MiasmaScript ms = Engine.scene.Select(g => g.GetComponent<MiasmaScript>()).First(m => m != null);
+		MiasmaScript ms = SpawnShade(out PlayerScript ps, 0, 3);
 		Vector3 m = ms.transform.position;
-		Place(ps, m.x, m.y + 3);
-		ms.spawncountdown = 1;
-		Run(1);
 		Assert.Equal(1, Count("shade"));
 		Assert.True(ms.shadeout);
 		Assert.Matches("sfx[1-8]$", AudioSource.played.Last());
@@ -278,12 +285,8 @@ public class JobTests {
 
 	[Fact]
 	public void J13_ShadeAndPoof(){
-		PlayerScript ps = Dream(1);
-		MiasmaScript ms = Engine.scene.Select(g => g.GetComponent<MiasmaScript>()).First(m => m != null);
+		MiasmaScript ms = SpawnShade(out PlayerScript ps, -3, 3);
 		Vector3 m = ms.transform.position;
-		Place(ps, m.x - 3, m.y + 3);
-		ms.spawncountdown = 1;
-		Run(1);
 		ShadeScript shade = Engine.scene.Select(g => g.GetComponent<ShadeScript>()).Single(s => s != null);
 		Run(11);
 		Assert.True(Vector3.Distance(shade.transform.position, ps.transform.position) < Vector3.Distance(m, ps.transform.position) - 0.3f);
@@ -307,12 +310,12 @@ public class JobTests {
 		PlayerScript ps = Load();
 		Place(ps, 35, 1);
 		Run(1);
-		float[] layers = Enumerable.Range(0, 3).Select(i => Engine.scene.Single(g => g.name == "background layer " + i).transform.position.x).ToArray();
+		float[] layers = Enumerable.Range(0, 3).Select(i => Named("background layer " + i).transform.position.x).ToArray();
 		Assert.Equal(new[] { 20, 28, 33.333 }, layers.Select(x => System.Math.Round(x, 3)));
 		// wrapped by 35.7 once a layer falls too far behind the camera
 		Place(ps, 60, 1);
 		Run(1);
-		Assert.Equal(60 / 1.75 + 35.7, Engine.scene.Single(g => g.name == "background layer 0").transform.position.x, 3);
+		Assert.Equal(60 / 1.75 + 35.7, Named("background layer 0").transform.position.x, 3);
 	}
 
 	[Fact]
