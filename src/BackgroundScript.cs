@@ -48,10 +48,10 @@ public class BackgroundScript : MonoBehaviour {
 			newx /= 1.75f;
 			break;
 		case 1:
-			newx /= (5f/4f);
+			newx /= 1.25f;
 			break;
 		case 2:
-			newx /= (21f/20f);
+			newx /= 1.05f;
 			break;
 		}
 		newx += offset;

@@ -162,7 +162,7 @@ public class BlockScript : MonoBehaviour {
 		}
 
 		//detect player action
-		if(!ps.gameover && Vector3.Distance(transform.position, ps.transform.position) < (0.875f - 0.225f)){
+		if(!ps.gameover && Vector3.Distance(transform.position, ps.transform.position) < 0.65f){
 			if(blocktype == 2 && Input.GetButtonDown("Use") && !(ps.transition)){
 				FlipSwitch();
 			}

@@ -55,9 +55,8 @@ public class MiasmaScript : MonoBehaviour {
 			}
 		}
 
-		// 1.1 is 0.875 + 0.225, so touching miasma hurts from farther away than the 0.65 use
-		// range.
-		if(Vector3.Distance(transform.position, ps.transform.position) < (0.875f + 0.225f) && !ps.ishurt){
+		// Touching miasma hurts within 1.1 units, farther away than the 0.65 use range.
+		if(Vector3.Distance(transform.position, ps.transform.position) < 1.1f && !ps.ishurt){
 			ps.ishurt = true;
 			AudioSource.PlayClipAtPoint(ps.sfx[(int)(Random.value * 5 + 9)], transform.position);
 		}

@@ -246,7 +246,7 @@ public class PlayerScript : MonoBehaviour {
 			}
 
 			// Waking early needs the player to be back at the sleeping body, and adds 0.1 stress.
-			if(isdreaming && !transition && Vector3.Distance(sleepingbody.transform.position, transform.position) < (0.875f - 0.225f) && Input.GetButtonDown("Change")){
+			if(isdreaming && !transition && Vector3.Distance(sleepingbody.transform.position, transform.position) < 0.65f && Input.GetButtonDown("Change")){
 				
 				stress += 0.1f;
 				if(stress > 1){
