@@ -42,9 +42,9 @@ public class MiasmaScript : MonoBehaviour {
 					// keeps it to one shade per miasma at a time.
 					if(Random.value < ps.stress){
 						
-						GameObject thing = Instantiate(ps.shade, transform.position, Quaternion.identity) as GameObject;
-						ShadeScript gg = thing.GetComponent<ShadeScript>();
-						gg.ms = this;
+						GameObject newshade = Instantiate(ps.shade, transform.position, Quaternion.identity) as GameObject;
+						ShadeScript ss = newshade.GetComponent<ShadeScript>();
+						ss.ms = this;
 						shadeout = true;
 						
 						// Index 1 to 8 picks a random spawn sound from sfx.

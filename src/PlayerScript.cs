@@ -66,8 +66,8 @@ public class PlayerScript : MonoBehaviour {
 	private void RemoveRelievers(){
 		GameObject[] relis;
 		relis = GameObject.FindGameObjectsWithTag("Reliever");
-		foreach(GameObject li in relis){
-			DestroyObject(li);
+		foreach(GameObject reli in relis){
+			DestroyObject(reli);
 		}
 	}
 

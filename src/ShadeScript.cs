@@ -54,11 +54,11 @@ public class ShadeScript : MonoBehaviour {
 		if(!ps.ishurt){
 		
 		//constantly move towards the player
-		Vector3 toforce = ps.transform.position - transform.position;
-		toforce.Normalize();
+		Vector3 toplayer = ps.transform.position - transform.position;
+		toplayer.Normalize();
 		// 0.035 units per fixed step, normalised, so the shade moves at the same speed no matter
 		// how far away the player is.
-		transform.Translate(new Vector3(toforce.x * 0.035f, toforce.y * 0.035f, toforce.z * 0.035f));
+		transform.Translate(new Vector3(toplayer.x * 0.035f, toplayer.y * 0.035f, toplayer.z * 0.035f));
 
 		// Shades hurt at 0.75 units, which is closer than the 1.1 units that miasma uses.
 		if(Vector3.Distance(ps.transform.position, transform.position) < 0.75f){
