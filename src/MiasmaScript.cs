@@ -61,8 +61,8 @@ public class MiasmaScript : MonoBehaviour {
 			AudioSource.PlayClipAtPoint(ps.sfx[(int)(Random.value * 5 + 9)], transform.position);
 		}
 
-		// Miasma survives entering a dream only when stress is at its maximum, and it is then
-		// cleared with a poof on the next wake countdown.
+		// Miasma survives waking up only when stress is at its maximum, and it is then cleared
+		// with a poof on the next sleep countdown.
 		if(ps.transition && !retained){
 			//dissipates unless stress is maxed out
 			if(ps.stress < 1){

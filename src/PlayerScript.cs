@@ -72,7 +72,7 @@ public class PlayerScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Relievers are dropped at whole-number spots across the level width, y from -1 to 7, and
+	/// Relievers are dropped at whole-number spots across the level width, y from 0 to 7, and
 	/// never within 2 units of the player.
 	/// </summary>
 	private void AddRelievers(){

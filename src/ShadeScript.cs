@@ -41,7 +41,7 @@ public class ShadeScript : MonoBehaviour {
 		shadetime ++;
 		if(shadetime >= 300 || ps.transition || ps.haswon){
 			goaway = true;
-			// The shade only leaves a poof when it times out or when the wake countdown starts;
+			// The shade only leaves a poof when it times out or when the sleep countdown starts;
 			// otherwise it just vanishes.
 			if((ps.transition && !ps.isdreaming) || shadetime >= 300){
 				Instantiate(ps.poof, new Vector3(transform.position.x, transform.position.y, -4.0f), Quaternion.identity);
