@@ -1,4 +1,4 @@
-// One short test per job (J1 to J16), then the rules the jobs rest on. The scenes are loaded
+// One short test per job, then the rules the jobs rest on. The scenes are loaded
 // through the example's builders, so the scripts are joined as when the game runs.
 using System.Linq;
 using UnityEngine;
@@ -52,7 +52,7 @@ public class JobTests {
 	static void Place(PlayerScript ps, float x, float y) => ps.transform.position = new Vector3(x, y, 0);
 
 	[Fact]
-	public void J1_Title(){
+	public void Title(){
 		Load("title");
 		Assert.Contains("Press Space to start!", GUI.drawn.Single());
 		Run(1, "space");
@@ -63,7 +63,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_Walk(){
+	public void Walk(){
 		PlayerScript ps = Load();
 		Run(20, "right");
 		Assert.Equal(2, ps.rigidbody2D.velocity.x);
@@ -81,7 +81,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J3_Jump(){
+	public void Jump(){
 		PlayerScript ps = Load();
 		Run(1);
 		float energy = ps.energy;
@@ -103,7 +103,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_EnergyAndHud(){
+	public void EnergyAndHud(){
 		PlayerScript ps = Load();
 		Run(99);
 		Assert.Equal(0.95, ps.energy, 4);
@@ -117,7 +117,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_FallAsleep(){
+	public void FallAsleep(){
 		PlayerScript ps = Load();
 		Run(5, "left");
 		ps.energy = 0.5f;
@@ -146,7 +146,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J6_Dream(){
+	public void Dreaming(){
 		PlayerScript ps = Dream(0.5f);
 		Vector3 p = ps.transform.position;
 		Run(10, "up");
@@ -170,7 +170,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_Wake(){
+	public void Wake(){
 		PlayerScript ps = Dream(0);
 		Vector3 body = ps.sleepingbody.transform.position;
 		Run(1, "x");
@@ -195,7 +195,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J8_Reliever(){
+	public void Reliever(){
 		PlayerScript ps = Dream(0.5f);
 		GameObject[] relievers = GameObject.FindGameObjectsWithTag("Reliever");
 		relievers[0].transform.position = new Vector3(1.5f, 1, 0);
@@ -212,7 +212,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J9_Hurt(){
+	public void Hurt(){
 		PlayerScript ps = Load();
 		Run(30, "left");
 		Assert.True(ps.ishurt);
@@ -233,7 +233,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J10_Switches(){
+	public void Switches(){
 		PlayerScript ps = Load();
 		Place(ps, 5, 1);
 		Run(1, "z");
@@ -254,7 +254,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J11_Exit(){
+	public void Exit(){
 		PlayerScript ps = Load();
 		Place(ps, 9, 1);
 		Run(1, "z");
@@ -272,7 +272,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J12_Miasma(){
+	public void Miasma(){
 		MiasmaScript ms = SpawnShade(out PlayerScript ps, 0, 3);
 		Vector3 m = ms.transform.position;
 		Assert.Equal(1, Count("shade"));
@@ -284,7 +284,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J13_ShadeAndPoof(){
+	public void ShadeAndPoof(){
 		MiasmaScript ms = SpawnShade(out PlayerScript ps, -3, 3);
 		Vector3 m = ms.transform.position;
 		ShadeScript shade = Engine.scene.Select(g => g.GetComponent<ShadeScript>()).Single(s => s != null);
@@ -306,7 +306,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J14_CameraAndBackgrounds(){
+	public void CameraAndBackgrounds(){
 		PlayerScript ps = Load();
 		Place(ps, 35, 1);
 		Run(1);
@@ -319,7 +319,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J15_Music(){
+	public void Music(){
 		PlayerScript ps = Load();
 		ps.pm1 = false;
 		ps.pm5 = true;
@@ -331,7 +331,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J16_EscapeReturnsToTitle(){
+	public void EscapeReturnsToTitle(){
 		Load();
 		Run(1, "escape");
 		Assert.Equal("title", Application.loadedLevelName);
