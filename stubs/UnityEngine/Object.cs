@@ -15,9 +15,9 @@ namespace UnityEngine {
 			copy.transform.position = position;
 			copy.transform.localScale = prefab.transform.localScale;
 			foreach(Component c in prefab.components){
-				Component k = (Component)c.MemberwiseClone();
-				k.gameObject = copy;
-				copy.components.Add(k);
+				Component clone = (Component)c.MemberwiseClone();
+				clone.gameObject = copy;
+				copy.components.Add(clone);
 			}
 			return copy;
 		}
